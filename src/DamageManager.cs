@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// Required by Enemy; the scripts use none of its members.
+public class DamageManager : MonoBehaviour {
+}
