@@ -199,7 +199,7 @@ namespace UnityEngine
 				var lo = b.center - b.size * 0.5f;
 				var hi = b.center + b.size * 0.5f;
 				float[] l = { lo.x, lo.y, lo.z }, h = { hi.x, hi.y, hi.z };
-				float near = 0, far = maxDistance * direction.magnitude;
+				float near = 0, far = maxDistance / direction.magnitude;
 				bool inside = true;
 				for (int i = 0; i < 3; i++) {
 					inside &= o[i] >= l[i] && o[i] <= h[i];
