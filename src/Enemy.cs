@@ -100,13 +100,17 @@ public class Enemy : MonoBehaviour
                 }
 
                 isGrounded = GroundChecking();
-                // This follows LookAt, so forward points at the current waypoint.
-                characterController.Move(transform.forward * Speed * Time.deltaTime);
+                // This follows LookAt, so forward points at the current waypoint; fallvelocity pulls it down.
+                characterController.Move((transform.forward * Speed + Vector3.up * fallvelocity) * Time.deltaTime);
             }
 
         if (!isGrounded)
         {
             fallvelocity -= 90f * GravityMult * Time.deltaTime;
+        }
+        else
+        {
+            fallvelocity = 0;
         }
     }
 
@@ -122,9 +126,9 @@ public class Enemy : MonoBehaviour
             else
             {
                 RaycastHit hitinfo;
-                // The ray is cast from the collider's centre. With the default DistanceToGround of
-                // 0.1 it is 0.2 units long.
-                if (Physics.Raycast(GetComponent<Collider>().bounds.center, -Vector3.up, out hitinfo, DistanceToGround + 0.1f))
+                // The ray is cast from the collider's centre and reaches DistanceToGround + 0.1 below
+                // its bottom.
+                if (Physics.Raycast(GetComponent<Collider>().bounds.center, -Vector3.up, out hitinfo, GetComponent<Collider>().bounds.extents.y + DistanceToGround + 0.1f))
                 {
                     return true;
                 }

@@ -149,6 +149,7 @@ namespace UnityEngine
 	public struct Bounds
 	{
 		public Vector3 center, size;
+		public Vector3 extents => size * 0.5f;
 	}
 
 	public struct RaycastHit { }
