@@ -79,8 +79,8 @@ public class UIController : MonoBehaviour {
 
 	public void ShowLevelComplete()
 	{
-		if (Application.loadedLevel == 2 || Application.loadedLevel == 3 || Application.loadedLevel == 5 || Application.loadedLevel == 7 || Application.loadedLevel == 8 || Application.loadedLevel == 10 || Application.loadedLevel == 11) {
-			// ScopeToggle flips both the gun zoom and the slider visibility.
+		if ((Application.loadedLevel == 2 || Application.loadedLevel == 3 || Application.loadedLevel == 5 || Application.loadedLevel == 7 || Application.loadedLevel == 8 || Application.loadedLevel == 10 || Application.loadedLevel == 11) && ScopeZoomSlider.activeSelf) {
+			// Only when scoped in: ScopeToggle flips both the gun zoom and the slider visibility.
 			ScopeToggle ();
 		}
 		InGameUI.SetActive (false);
@@ -111,7 +111,7 @@ public class UIController : MonoBehaviour {
 
 	public void ShowLevelFailed()
 	{
-		if (Application.loadedLevel == 2 || Application.loadedLevel == 3 || Application.loadedLevel == 5 || Application.loadedLevel == 7 || Application.loadedLevel == 8 || Application.loadedLevel == 10 || Application.loadedLevel == 11) {
+		if ((Application.loadedLevel == 2 || Application.loadedLevel == 3 || Application.loadedLevel == 5 || Application.loadedLevel == 7 || Application.loadedLevel == 8 || Application.loadedLevel == 10 || Application.loadedLevel == 11) && ScopeZoomSlider.activeSelf) {
 			ScopeToggle ();
 		}
 		InGameUI.SetActive (false);

@@ -284,11 +284,11 @@ public class GameTests
 			Start (level);
 			Do ("PauseGame");
 			Assert.Equal (scope ? 1 : 0, Time.timeScale);
-			Do ("ResumeGame", "ShowLevelComplete");
-			Assert.Equal ((scope, scope ? 1 : 0), (Get<Gun> ().isZoomed, Time.timeScale));
+			Do ("ResumeGame", "ScopeToggle", "ShowLevelComplete");
+			Assert.Equal ((!scope, scope ? 1 : 0), (Get<Gun> ().isZoomed, Time.timeScale));
 			Start (level);
-			Do ("ShowLevelFailed");
-			Assert.Equal ((scope, scope ? 1 : 0), (Get<Gun> ().isZoomed, Time.timeScale));
+			Do ("ScopeToggle", "ShowLevelFailed");
+			Assert.Equal ((!scope, scope ? 1 : 0), (Get<Gun> ().isZoomed, Time.timeScale));
 		}
 	}
 
