@@ -197,8 +197,8 @@ namespace UnityEngine
 			float[] o = { origin.x, origin.y, origin.z }, d = { direction.x, direction.y, direction.z };
 			foreach (var c in Application.objects.Where (g => g.activeInHierarchy).SelectMany (g => g.components.OfType<Collider> ())) {
 				Bounds b = c.bounds;
-				var lo = b.center - b.size * 0.5f;
-				var hi = b.center + b.size * 0.5f;
+				var lo = b.center - b.extents;
+				var hi = b.center + b.extents;
 				float[] l = { lo.x, lo.y, lo.z }, h = { hi.x, hi.y, hi.z };
 				float near = 0, far = maxDistance / direction.magnitude;
 				bool inside = true;
