@@ -66,21 +66,21 @@ public class Enemy : MonoBehaviour
 
                 if (isPatrolWatching && watchingWho != null)
                 {
-                    foreach (GameObject aho in watchingWho)
+                    foreach (GameObject watched in watchingWho)
                     {
-                        if (aho != null)
+                        if (watched != null)
                         {
                             // The empty-list checks keep this guard from being added every frame
                             // and stop it clearing the list every frame.
-                            if (watchingWaypoint == currentWaypoint && aho.GetComponent<WatchedBy>().watchedByPatrol.Count == 0)
+                            if (watchingWaypoint == currentWaypoint && watched.GetComponent<WatchedBy>().watchedByPatrol.Count == 0)
                             {
-                                aho.GetComponent<WatchedBy>().watchedByPatrol.Add(this.gameObject);
+                                watched.GetComponent<WatchedBy>().watchedByPatrol.Add(this.gameObject);
                             }
-                            else if (watchingWaypoint != currentWaypoint && aho.GetComponent<WatchedBy>().watchedByPatrol.Count != 0)
+                            else if (watchingWaypoint != currentWaypoint && watched.GetComponent<WatchedBy>().watchedByPatrol.Count != 0)
                             {
                                 // Releasing empties the whole list and lets this guard be watched
                                 // again through its own WatchedBy.
-                                aho.GetComponent<WatchedBy>().watchedByPatrol.Clear();
+                                watched.GetComponent<WatchedBy>().watchedByPatrol.Clear();
                                 this.gameObject.GetComponent<WatchedBy>().allowWatchedBy = true;
                             }
                         }
