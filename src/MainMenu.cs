@@ -22,7 +22,7 @@ public class MainMenu : MonoBehaviour {
 		MaxLevelsUnlocked = PlayerPrefs.GetInt("LevelsUnlocked");
 		Debug.Log (MaxLevelsUnlocked);
 		for (int i = 0; i < MaxLevelsUnlocked; i++) {
-			(LevelsButton[i].GetComponent<Button>() as Button).interactable = true;
+			LevelsButton[i].GetComponent<Button>().interactable = true;
 		}
 		// The panel starts transparent so that the first fade to 1 begins from 0.
 		AlphaPanel.GetComponent<CanvasRenderer> ().SetAlpha (0f);
